@@ -1,4 +1,3 @@
-using PowerFrail.Models;
 using Rg.Plugins.Popup.Services;
 using Syncfusion.XForms.Buttons;
 using Xamarin.Forms;

@@ -2,7 +2,6 @@ using System;
 using Xamarin.Forms;
 using Syncfusion.XForms.Buttons;
 using PowerFrail.Data;
-using PowerFrail.ViewModels;
 using Rg.Plugins.Popup.Services;
 
 namespace PowerFrail.Views

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using PowerFrail.Data;
-using PowerFrail.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

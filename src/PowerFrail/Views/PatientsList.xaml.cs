@@ -5,7 +5,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using PowerFrail.Data;
-using PowerFrail.Default;
 using PowerFrail.Tables;
 using Rg.Plugins.Popup.Services;
 using SQLite;

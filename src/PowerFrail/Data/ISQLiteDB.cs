@@ -1,0 +1,7 @@
+namespace PowerFrail.Data
+{
+    public interface ISQLiteDB
+    {
+        SQLite.SQLiteAsyncConnection GetConnection();
+    }
+}

@@ -1,0 +1,8 @@
+namespace PowerFrail.Data
+{
+    public interface IStatusBarStyleManager
+    {
+        void SetLightTheme();
+        void SetDarkTheme();
+    }
+}
