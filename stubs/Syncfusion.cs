@@ -14,6 +14,7 @@ namespace Syncfusion.XForms.Graphics
         public double Offset { get; set; }
     }
 
+    [ContentProperty("GradientStops")]
     public class SfLinearGradientBrush : SfGradientBrush
     {
         public Point StartPoint { get; set; }

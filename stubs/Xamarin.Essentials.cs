@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Xamarin.Forms.Platform.Text;
 
@@ -46,7 +47,9 @@ namespace Xamarin.Essentials
 
     public static class Permissions
     {
-        static readonly Dictionary<Type, PermissionStatus> answers = new Dictionary<Type, PermissionStatus>();
+        /// <summary>The answers given on each phone (platform) so far.</summary>
+        static readonly ConditionalWeakTable<FormsApplication, Dictionary<Type, PermissionStatus>> answers =
+            new ConditionalWeakTable<FormsApplication, Dictionary<Type, PermissionStatus>>();
 
         public abstract class BasePermission { }
         public class StorageWrite : BasePermission { }
@@ -57,7 +60,7 @@ namespace Xamarin.Essentials
         public static Task<PermissionStatus> CheckStatusAsync<TPermission>() where TPermission : BasePermission, new()
         {
             PermissionStatus status;
-            return Task.FromResult(answers.TryGetValue(typeof(TPermission), out status) ? status : PermissionStatus.Unknown);
+            return Task.FromResult(answers.GetOrCreateValue(FormsApplication.Current).TryGetValue(typeof(TPermission), out status) ? status : PermissionStatus.Unknown);
         }
 
         public static async Task<PermissionStatus> RequestAsync<TPermission>() where TPermission : BasePermission, new()
@@ -68,7 +71,7 @@ namespace Xamarin.Essentials
             var answer = await FormsApplication.Current.Ask(Question.Sheet("Permission", null, null, new[] { "Allow", "Deny" },
                 "PowerFrail asks for the permission " + typeof(TPermission).Name));
             status = answer == "Allow" ? PermissionStatus.Granted : PermissionStatus.Denied;
-            answers[typeof(TPermission)] = status;
+            answers.GetOrCreateValue(FormsApplication.Current)[typeof(TPermission)] = status;
             return status;
         }
     }

@@ -89,7 +89,7 @@ namespace Xamarin.Forms.Platform.Text
             Navigation = new MainNavigation(this);
             rendererTypes = AppDomain.CurrentDomain.GetAssemblies()
                 .SelectMany(a => a.GetCustomAttributes<ExportRendererAttribute>())
-                .ToDictionary(r => r.Target, r => r.Handler);
+                .ToDictionary(r => r.Handler, r => r.Target);
         }
 
         public static FormsApplication Current { get; private set; }
