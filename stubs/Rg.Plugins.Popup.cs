@@ -15,8 +15,6 @@ namespace Rg.Plugins.Popup.Contracts
         IReadOnlyList<PopupPage> PopupStack { get; }
         Task PushAsync(PopupPage page, bool animate = true);
         Task PopAsync(bool animate = true);
-        Task PopAllAsync(bool animate = true);
-        Task RemovePageAsync(PopupPage page, bool animate = true);
     }
 }
 
@@ -68,18 +66,6 @@ namespace Rg.Plugins.Popup.Services
                     FormsApplication.Current.RemovePopup(top);
                 return Task.CompletedTask;
             }
-
-            public async Task PopAllAsync(bool animate = true)
-            {
-                while (PopupStack.Count > 0)
-                    await PopAsync(animate);
-            }
-
-            public Task RemovePageAsync(PopupPage page, bool animate = true)
-            {
-                FormsApplication.Current.RemovePopup(page);
-                return Task.CompletedTask;
-            }
         }
     }
 }
@@ -90,8 +76,5 @@ namespace Rg.Plugins.Popup.Extensions
     {
         public static Task PushPopupAsync(this INavigation navigation, PopupPage page, bool animate = true) =>
             Services.PopupNavigation.Instance.PushAsync(page, animate);
-
-        public static Task PopPopupAsync(this INavigation navigation, bool animate = true) =>
-            Services.PopupNavigation.Instance.PopAsync(animate);
     }
 }

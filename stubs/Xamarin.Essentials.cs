@@ -32,15 +32,6 @@ namespace Xamarin.Essentials
             File.WriteAllLines(FilePath, values.Select(p => p.Key + "=" + Uri.EscapeDataString(p.Value ?? "")));
             return Task.CompletedTask;
         }
-
-        public static bool Remove(string key)
-        {
-            var values = Read();
-            bool removed = values.Remove(key);
-            Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
-            File.WriteAllLines(FilePath, values.Select(p => p.Key + "=" + Uri.EscapeDataString(p.Value ?? "")));
-            return removed;
-        }
     }
 
     public enum PermissionStatus { Unknown, Denied, Disabled, Granted, Restricted }

@@ -119,7 +119,6 @@ namespace Xamarin.Forms.Platform.Text
             version++;
             if (App?.MainPage == null || MainPage == shown)
                 return;
-            shown?.SendDisappearing();
             shown = MainPage;
             AttachRenderers(shown);
             shown.SendAppearing();
@@ -148,8 +147,6 @@ namespace Xamarin.Forms.Platform.Text
 
         internal void StartTimer(TimeSpan interval, Func<bool> callback) =>
             timers.Add(new Timer { Interval = interval, Callback = callback, Due = DateTime.UtcNow + interval });
-
-        internal void Post(Action action) => loop.Queue.Add(action);
 
         /// <summary>Runs the shell: prints the screen, then takes one command a line until quit or the end of the input.</summary>
         public void Run()
@@ -430,8 +427,6 @@ namespace Xamarin.Forms.Platform.Text
             public MainNavigation(FormsApplication platform) { this.platform = platform; }
 
             NavigationPage Stack => (NavigationPage)Application.Current.MainPage;
-            public IReadOnlyList<Page> NavigationStack => Stack.Stack;
-            public IReadOnlyList<Page> ModalStack => platform.modals;
             public Task PushAsync(Page page) => PushAsync(page, true);
 
             public Task PushAsync(Page page, bool animated)
@@ -448,13 +443,6 @@ namespace Xamarin.Forms.Platform.Text
                 var page = Stack.Pop();
                 platform.MainPageChanged();
                 return Task.FromResult(page);
-            }
-
-            public Task PopToRootAsync()
-            {
-                Stack.PopToRoot();
-                platform.MainPageChanged();
-                return Task.CompletedTask;
             }
 
             public Task PushModalAsync(Page page)

@@ -137,8 +137,6 @@ namespace Xamarin.Forms
 
         public void SetValue(BindablePropertyKey propertyKey, object value) => SetValue(propertyKey.BindableProperty, value);
 
-        public void ClearValue(BindableProperty property) => SetValue(property, property.DefaultValue);
-
         /// <summary>Backing store of the stand-in's own properties.</summary>
         internal T Get<T>(T defaultValue = default(T), [CallerMemberName] string name = null)
         {
@@ -219,27 +217,17 @@ namespace Xamarin.Forms
         public string StringFormat { get; set; }
     }
 
-    public interface IValueConverter
-    {
-        object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture);
-        object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture);
-    }
-
     public sealed class Binding : BindingBase
     {
         public Binding() { }
 
-        public Binding(string path, BindingMode mode = BindingMode.Default, IValueConverter converter = null,
-            object converterParameter = null, string stringFormat = null, object source = null)
+        public Binding(string path, BindingMode mode = BindingMode.Default, string stringFormat = null, object source = null)
         {
-            Path = path; Mode = mode; Converter = converter; ConverterParameter = converterParameter;
-            StringFormat = stringFormat; Source = source;
+            Path = path; Mode = mode; StringFormat = stringFormat; Source = source;
         }
 
         public string Path { get; set; }
         public object Source { get; set; }
-        public IValueConverter Converter { get; set; }
-        public object ConverterParameter { get; set; }
     }
 
     /// <summary>One binding at work: follows its source's path and hands each value on.</summary>
@@ -280,8 +268,6 @@ namespace Xamarin.Forms
                 if (value == null)
                     break;
             }
-            if (binding.Converter != null)
-                value = binding.Converter.Convert(value, targetType, binding.ConverterParameter, System.Globalization.CultureInfo.CurrentCulture);
             if (binding.StringFormat != null)
                 value = string.Format(binding.StringFormat, value);
             updating = true;

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using System.Windows.Input;
 
 namespace Xamarin.Forms
 {
@@ -43,13 +42,6 @@ namespace Xamarin.Forms
         public int ItemIndex { get; }
     }
 
-    public class SelectedItemChangedEventArgs : EventArgs
-    {
-        public SelectedItemChangedEventArgs(object selectedItem, int selectedItemIndex) { SelectedItem = selectedItem; SelectedItemIndex = selectedItemIndex; }
-        public object SelectedItem { get; }
-        public int SelectedItemIndex { get; }
-    }
-
     public class Label : View
     {
         public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(Label));
@@ -72,15 +64,8 @@ namespace Xamarin.Forms
         public string FontFamily { get => Get<string>(); set => Set(value); }
         public int CornerRadius { get => Get(-1); set => Set(value); }
         public Thickness Padding { get => Get<Thickness>(); set => Set(value); }
-        public ICommand Command { get => Get<ICommand>(); set => Set(value); }
-        public object CommandParameter { get => Get<object>(); set => Set(value); }
         public event EventHandler Clicked;
-
-        public void SendClicked()
-        {
-            Clicked?.Invoke(this, EventArgs.Empty);
-            Command?.Execute(CommandParameter);
-        }
+        public void SendClicked() => Clicked?.Invoke(this, EventArgs.Empty);
     }
 
     public class ImageButton : View, IButtonController
@@ -118,7 +103,6 @@ namespace Xamarin.Forms
 
     public class Entry : InputView
     {
-        public bool IsPassword { get => Get(false); set => Set(value); }
         public TextAlignment HorizontalTextAlignment { get => Get(TextAlignment.Start); set => Set(value); }
     }
 
@@ -168,7 +152,6 @@ namespace Xamarin.Forms
             {
                 var old = Date;
                 value = value.Date;
-                if (value < MinimumDate) value = MinimumDate;
                 if (value > MaximumDate) value = MaximumDate;
                 if (value == old)
                     return;
@@ -177,7 +160,6 @@ namespace Xamarin.Forms
             }
         }
 
-        public DateTime MinimumDate { get => Get(new DateTime(1900, 1, 1)); set => Set(value); }
         public DateTime MaximumDate { get => Get(new DateTime(2100, 12, 31)); set => Set(value.Date); }
         public string Format { get => Get("d"); set => Set(value); }
         public Color TextColor { get => Get(Color.Default); set => Set(value); }
@@ -193,9 +175,6 @@ namespace Xamarin.Forms
         public double Minimum { get => Get(0.0); set => Set(value); }
         public double Maximum { get => Get(1.0); set { Set(value); Value = Value; } }
         public double Value { get => (double)GetValue(ValueProperty); set => SetValue(ValueProperty, value); }
-        public Color MinimumTrackColor { get => Get(Color.Default); set => Set(value); }
-        public Color MaximumTrackColor { get => Get(Color.Default); set => Set(value); }
-        public Color ThumbColor { get => Get(Color.Default); set => Set(value); }
         public event EventHandler<ValueChangedEventArgs> ValueChanged;
     }
 
@@ -244,23 +223,11 @@ namespace Xamarin.Forms
 
     public class ListView : ItemsView
     {
-        public object SelectedItem
-        {
-            get => Get<object>();
-            set
-            {
-                if (Equals(value, SelectedItem))
-                    return;
-                Set(value);
-                ItemSelected?.Invoke(this, new SelectedItemChangedEventArgs(value, ItemsSource.Cast<object>().ToList().IndexOf(value)));
-            }
-        }
+        public object SelectedItem { get => Get<object>(); set => Set(value); }
 
         public int RowHeight { get => Get(-1); set => Set(value); }
-        public bool HasUnevenRows { get => Get(false); set => Set(value); }
         public Color SeparatorColor { get => Get(Color.Default); set => Set(value); }
         public event EventHandler<ItemTappedEventArgs> ItemTapped;
-        public event EventHandler<SelectedItemChangedEventArgs> ItemSelected;
 
         /// <summary>A tap on an item: it becomes the selected item, then ItemTapped.</summary>
         internal void TapItem(int index)
@@ -274,7 +241,6 @@ namespace Xamarin.Forms
     public class CarouselView : ItemsView
     {
         public int Position { get => Get(0); set => Set(value); }
-        public object CurrentItem { get => Get<object>(); set => Set(value); }
     }
 
     public class IndicatorView : View { }

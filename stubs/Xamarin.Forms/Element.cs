@@ -14,8 +14,6 @@ namespace Xamarin.Forms
         internal Dictionary<string, object> NameScope;
 
         public string ClassId { get => Get<string>(); set => Set(value); }
-        public string StyleId { get => Get<string>(); set => Set(value); }
-        public string AutomationId { get => Get<string>(); set => Set(value); }
 
         public Element Parent
         {
@@ -89,12 +87,9 @@ namespace Xamarin.Forms
         public Color BackgroundColor { get => Get(Color.Default); set => Set(value); }
         public double HeightRequest { get => Get(-1.0); set => Set(value); }
         public double WidthRequest { get => Get(-1.0); set => Set(value); }
-        public double Opacity { get => Get(1.0); set => Set(value); }
         public double Scale { get => Get(1.0); set => Set(value); }
         public double TranslationX { get => Get(0.0); set => Set(value); }
         public double TranslationY { get => Get(0.0); set => Set(value); }
-        public double AnchorX { get => Get(0.5); set => Set(value); }
-        public double AnchorY { get => Get(0.5); set => Set(value); }
         public double Width { get => Get(-1.0); internal set => Set(value); }
         public double Height { get => Get(-1.0); internal set => Set(value); }
         public IList<TriggerBase> Triggers { get; }
@@ -136,7 +131,6 @@ namespace Xamarin.Forms
 
     public class TapGestureRecognizer : Element, IGestureRecognizer
     {
-        public int NumberOfTapsRequired { get; set; } = 1;
         public event EventHandler Tapped;
         internal void SendTapped(View sender) => Tapped?.Invoke(sender, EventArgs.Empty);
     }
@@ -145,13 +139,12 @@ namespace Xamarin.Forms
 
     public class PinchGestureUpdatedEventArgs : EventArgs
     {
-        public PinchGestureUpdatedEventArgs(GestureStatus status, double scale = 1, Point origin = default(Point))
+        public PinchGestureUpdatedEventArgs(GestureStatus status, double scale = 1)
         {
-            Status = status; Scale = scale; ScaleOrigin = origin;
+            Status = status; Scale = scale;
         }
         public GestureStatus Status { get; }
         public double Scale { get; }
-        public Point ScaleOrigin { get; }
     }
 
     public class PinchGestureRecognizer : Element, IGestureRecognizer
@@ -162,19 +155,17 @@ namespace Xamarin.Forms
 
     public class PanUpdatedEventArgs : EventArgs
     {
-        public PanUpdatedEventArgs(GestureStatus type, int gestureId, double totalx = 0, double totaly = 0)
+        public PanUpdatedEventArgs(GestureStatus type, double totalx = 0, double totaly = 0)
         {
-            StatusType = type; GestureId = gestureId; TotalX = totalx; TotalY = totaly;
+            StatusType = type; TotalX = totalx; TotalY = totaly;
         }
         public GestureStatus StatusType { get; }
-        public int GestureId { get; }
         public double TotalX { get; }
         public double TotalY { get; }
     }
 
     public class PanGestureRecognizer : Element, IGestureRecognizer
     {
-        public int TouchPoints { get; set; } = 1;
         public event EventHandler<PanUpdatedEventArgs> PanUpdated;
         internal void SendPan(View sender, PanUpdatedEventArgs e) => PanUpdated?.Invoke(sender, e);
     }

@@ -8,7 +8,6 @@ namespace Xamarin.Forms
     public abstract class Layout : View
     {
         public Thickness Padding { get => Get<Thickness>(); set => Set(value); }
-        public bool IsClippedToBounds { get => Get(false); set => Set(value); }
     }
 
     [ContentProperty("Children")]

@@ -13,15 +13,9 @@ namespace Xamarin.Forms
     {
         public string Title { get => Get<string>(); set => Set(value); }
         public Thickness Padding { get => Get<Thickness>(); set => Set(value); }
-        public ImageSource BackgroundImageSource { get => Get<ImageSource>(); set => Set(value); }
-        public bool IsBusy { get => Get(false); set => Set(value); }
 
         protected virtual void OnAppearing() { }
-        protected virtual void OnDisappearing() { }
-        protected virtual bool OnBackButtonPressed() => false;
-
         internal void SendAppearing() => OnAppearing();
-        internal void SendDisappearing() => OnDisappearing();
 
         public Task DisplayAlert(string title, string message, string cancel) =>
             FormsApplication.Current.Ask(Question.Alert(title, message, cancel));
@@ -51,13 +45,10 @@ namespace Xamarin.Forms
 
     public interface INavigation
     {
-        IReadOnlyList<Page> NavigationStack { get; }
-        IReadOnlyList<Page> ModalStack { get; }
         Task PushAsync(Page page);
         Task PushAsync(Page page, bool animated);
         Task<Page> PopAsync();
         Task<Page> PopAsync(bool animated);
-        Task PopToRootAsync();
         Task PushModalAsync(Page page);
         Task<Page> PopModalAsync();
     }
@@ -70,13 +61,7 @@ namespace Xamarin.Forms
         public NavigationPage(Page root) { Push(root); }
 
         public static void SetHasNavigationBar(BindableObject page, bool value) => page.SetValue(HasNavigationBarProperty, value);
-        public static bool GetHasNavigationBar(BindableObject page) => (bool)page.GetValue(HasNavigationBarProperty);
-
-        public Color BarBackgroundColor { get => Get(Color.Default); set => Set(value); }
-        public Color BarTextColor { get => Get(Color.Default); set => Set(value); }
         public Page CurrentPage => stack.LastOrDefault();
-        public Page RootPage => stack.FirstOrDefault();
-        internal IReadOnlyList<Page> Stack => stack;
         internal override IEnumerable<Element> LogicalChildren => stack;
 
         internal void Push(Page page)
@@ -93,8 +78,6 @@ namespace Xamarin.Forms
             stack.RemoveAt(stack.Count - 1);
             return page;
         }
-
-        internal void PopToRoot() => stack.RemoveRange(1, stack.Count - 1);
     }
 
     public class Application : Element
@@ -121,9 +104,6 @@ namespace Xamarin.Forms
                 FormsApplication.Current?.MainPageChanged();
             }
         }
-
-        protected virtual void OnStart() { }
-        internal void SendStart() => OnStart();
     }
 
     public static class Device
@@ -133,10 +113,7 @@ namespace Xamarin.Forms
         public static string RuntimePlatform => Android;
 
         public static void StartTimer(TimeSpan interval, Func<bool> callback) => FormsApplication.Current.StartTimer(interval, callback);
-        public static void BeginInvokeOnMainThread(Action action) => FormsApplication.Current.Post(action);
     }
-
-    public enum DependencyFetchTarget { GlobalInstance, NewInstance }
 
     [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
     public sealed class DependencyAttribute : Attribute
@@ -150,10 +127,10 @@ namespace Xamarin.Forms
     {
         static readonly Dictionary<Type, object> instances = new Dictionary<Type, object>();
 
-        public static T Get<T>(DependencyFetchTarget fetchTarget = DependencyFetchTarget.GlobalInstance) where T : class
+        public static T Get<T>() where T : class
         {
             object instance;
-            if (fetchTarget == DependencyFetchTarget.GlobalInstance && instances.TryGetValue(typeof(T), out instance))
+            if (instances.TryGetValue(typeof(T), out instance))
                 return (T)instance;
             var type = AppDomain.CurrentDomain.GetAssemblies()
                 .SelectMany(a => a.GetCustomAttributes<DependencyAttribute>())
@@ -162,8 +139,7 @@ namespace Xamarin.Forms
             if (type == null)
                 return null;
             instance = Activator.CreateInstance(type);
-            if (fetchTarget == DependencyFetchTarget.GlobalInstance)
-                instances[typeof(T)] = instance;
+            instances[typeof(T)] = instance;
             return (T)instance;
         }
     }

@@ -22,8 +22,6 @@ namespace Xamarin.Forms
         public static readonly Color White = new Color(1, 1, 1);
         public static readonly Color Black = new Color(0, 0, 0);
         public static readonly Color Gray = FromHex("#808080");
-        public static readonly Color Red = new Color(1, 0, 0);
-        public static readonly Color Green = FromHex("#008000");
 
         public static Color FromHex(string hex)
         {
@@ -114,8 +112,6 @@ namespace Xamarin.Forms
         public static Keyboard Default { get; } = new Keyboard("Default");
         public static Keyboard Text { get; } = new Keyboard("Text");
         public static Keyboard Numeric { get; } = new Keyboard("Numeric");
-        public static Keyboard Telephone { get; } = new Keyboard("Telephone");
-        public static Keyboard Email { get; } = new Keyboard("Email");
         public override string ToString() => name;
     }
 
