@@ -127,6 +127,7 @@ namespace Xamarin.Forms
         public override string ToString() => File;
     }
 
+    [ContentProperty("Value")]
     public sealed class On
     {
         public IList<string> Platform { get; set; }
@@ -134,6 +135,7 @@ namespace Xamarin.Forms
     }
 
     /// <summary>A value for each platform; this platform takes the Android one.</summary>
+    [ContentProperty("Platforms")]
     public class OnPlatform<T>
     {
         bool hasAndroid;
@@ -197,6 +199,8 @@ namespace Xamarin.Forms
                     return new GridLength(text.Length == 1 ? 1 : double.Parse(text.TrimEnd('*'), CultureInfo.InvariantCulture), GridUnitType.Star);
                 return new GridLength(double.Parse(text, CultureInfo.InvariantCulture));
             }
+            if (type == typeof(IList<string>))
+                return text.Split(',').Select(p => p.Trim()).ToList();
             if (type == typeof(TimeSpan))
                 return TimeSpan.Parse(text, CultureInfo.InvariantCulture);
             if (type == typeof(DateTime))

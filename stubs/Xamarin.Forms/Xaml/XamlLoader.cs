@@ -87,18 +87,13 @@ namespace Xamarin.Forms.Xaml
             return instance;
         }
 
-        /// <summary>OnPlatform takes the Android value.</summary>
+        /// <summary>An OnPlatform&lt;T&gt; of the x:TypeArguments, built as any element, gives its value for this platform.</summary>
         static object OnPlatform(XElement node, Context context)
         {
-            var type = ResolveTypeName(node.Attribute(XName.Get("TypeArguments", XNamespace)).Value, node);
-            var android = node.Elements().FirstOrDefault(e => e.Name.LocalName == "OnPlatform.Android");
-            if (android != null)
-                return Create(android.Elements().Single(), context);
-            var on = node.Elements().FirstOrDefault(e => e.Name.LocalName == "On" &&
-                e.Attribute("Platform").Value.Split(',').Any(p => p.Trim() == Device.Android));
-            if (on == null)
-                return null;
-            return on.Attribute("Value") != null ? TypeConversion.Convert(on.Attribute("Value").Value, type) : Create(on.Elements().Single(), context);
+            var type = typeof(OnPlatform<>).MakeGenericType(ResolveTypeName(node.Attribute(XName.Get("TypeArguments", XNamespace)).Value, node));
+            var onPlatform = Activator.CreateInstance(type);
+            Populate(onPlatform, node, context);
+            return type.GetMethod("op_Implicit").Invoke(null, new[] { onPlatform });
         }
 
         static void Populate(object instance, XElement node, Context context)
