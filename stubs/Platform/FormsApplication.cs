@@ -169,23 +169,24 @@ namespace Xamarin.Forms.Platform.Text
                     Print();
         }
 
-        /// <summary>Lets the loop run for a while: timers, awaits and posted work (tests wait with it).</summary>
+        /// <summary>Lets the loop run for a while, as while it waits for input: timers, awaits and posted work (tests wait with it).</summary>
         public void Wait(TimeSpan duration)
         {
             var end = DateTime.UtcNow + duration;
             while (DateTime.UtcNow < end)
                 Step(end - DateTime.UtcNow);
-            Print();
+            if (version != printedVersion)
+                Print();
         }
 
-        /// <summary>One turn of the loop: an input line (then true), a posted action, or the due timers.</summary>
-        bool Step(TimeSpan longest)
+        /// <summary>One turn of the loop: an input line (then true, unless input is false), a posted action, or the due timers.</summary>
+        bool Step(TimeSpan longest, bool input = true)
         {
             var due = timers.Count == 0 ? longest : timers.Min(t => t.Due) - DateTime.UtcNow;
             if (longest != Timeout.InfiniteTimeSpan && (due == Timeout.InfiniteTimeSpan || due > longest))
                 due = longest;
             Action action;
-            int taken = BlockingCollection<Action>.TryTakeFromAny(new[] { loop.Queue, lines }, out action,
+            int taken = BlockingCollection<Action>.TryTakeFromAny(input ? new[] { loop.Queue, lines } : new[] { loop.Queue }, out action,
                 due < TimeSpan.Zero && due != Timeout.InfiniteTimeSpan ? TimeSpan.Zero : due);
             if (taken >= 0)
             {
@@ -218,13 +219,17 @@ namespace Xamarin.Forms.Platform.Text
             finally { SynchronizationContext.SetSynchronizationContext(previous); }
         }
 
-        /// <summary>Carries out one line of input (an answer to the pending question, or a command) and prints the screen; false on quit.</summary>
+        /// <summary>Carries out one line of input (an answer to the pending question, or a command), lets each running timer
+        /// tick once, and prints the screen; false on quit.</summary>
         public bool Execute(string line)
         {
             if (line == null || line.Trim() == "quit")
                 return false;
             string error = null;
             Run(() => error = PendingQuestion != null ? Answer(line) : Command(line.Trim()));
+            var ticked = timers.Select(t => t.Due).DefaultIfEmpty().Max();
+            while (timers.Any(t => t.Due <= ticked))
+                Step(Timeout.InfiniteTimeSpan, false);
             Print(error);
             return true;
         }
@@ -254,40 +259,42 @@ namespace Xamarin.Forms.Platform.Text
                     RemovePopup(popup);
                 return null;
             }
-            if (verb == "tap")
-            {
-                int index;
-                object target = int.TryParse(rest, out index) && index >= 1 && index <= numbered.Count ? numbered[index - 1]
-                    : numbered.FirstOrDefault(t => string.Equals(Describe(t), rest, StringComparison.CurrentCultureIgnoreCase))
-                      ?? numbered.FirstOrDefault(t => Describe(t).IndexOf(rest, StringComparison.CurrentCultureIgnoreCase) >= 0);
-                return target == null ? "Nothing to tap: " + rest : Tap(target);
-            }
             int number;
-            if (words.Length < 2 || !int.TryParse(words[1], out number) || number < 1 || number > numbered.Count)
-                return "Unknown command: " + line + " (commands: tap N|text, type N text, pick N item, date N yyyy-mm-dd, slide N value, outside, quit)";
-            var element = numbered[number - 1];
+            bool numeric = int.TryParse(verb == "tap" ? rest : words.Length > 1 ? words[1] : null, out number);
+            if (numeric && (number < 1 || number > numbered.Count))
+                return "No item " + number + " on the screen";
+            object target = numeric ? numbered[number - 1] : verb != "tap" ? null
+                : numbered.FirstOrDefault(t => string.Equals(Describe(t), rest, StringComparison.CurrentCultureIgnoreCase))
+                  ?? numbered.FirstOrDefault(t => Describe(t).IndexOf(rest, StringComparison.CurrentCultureIgnoreCase) >= 0);
+            if (target == null)
+                return verb == "tap" ? "Nothing to tap: " + rest
+                    : "Unknown command: " + line + " (commands: tap N|text, type N text, pick N item, date N yyyy-mm-dd, slide N value, outside, quit)";
+            if (!Shown(target))
+                return "Item " + (numbered.IndexOf(target) + 1) + " is no longer shown";
+            if (verb == "tap")
+                return Tap(target);
             string value = words.Length > 2 ? words[2] : "";
             switch (verb)
             {
                 case "type":
-                    if (!(element is InputView entry)) return "Not an entry: " + number;
+                    if (!(target is InputView entry)) return "Not an entry: " + number;
                     entry.Text = value;
                     return null;
                 case "pick":
-                    if (!(element is Picker picker)) return "Not a picker: " + number;
+                    if (!(target is Picker picker)) return "Not a picker: " + number;
                     int item = picker.Items.IndexOf(value);
                     if (item < 0) return "No item " + value;
                     picker.SelectedIndex = item;
                     return null;
                 case "date":
                     DateTime date;
-                    if (!(element is DatePicker datePicker)) return "Not a date picker: " + number;
+                    if (!(target is DatePicker datePicker)) return "Not a date picker: " + number;
                     if (!DateTime.TryParseExact(value, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out date)) return "Give the date as yyyy-mm-dd";
                     datePicker.Date = date;
                     return null;
                 case "slide":
                     double position;
-                    if (!(element is Slider slider)) return "Not a slider: " + number;
+                    if (!(target is Slider slider)) return "Not a slider: " + number;
                     if (!double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out position)) return "Give a number";
                     slider.Value = position;
                     return null;
@@ -309,6 +316,15 @@ namespace Xamarin.Forms.Platform.Text
             else
                 return "That cannot be tapped";
             return null;
+        }
+
+        /// <summary>Whether the item is still on the page on top, with it and its parents visible and enabled.</summary>
+        bool Shown(object target)
+        {
+            for (var element = target as Element ?? ((Tuple<ListView, int>)target).Item1; element != Top; element = element.Parent)
+                if (element == null || element is VisualElement visual && (!visual.IsVisible || !visual.IsEnabled))
+                    return false;
+            return true;
         }
 
         void AttachRenderers(Element element)

@@ -10,13 +10,16 @@ namespace PowerFrail.Tests
 {
     public class FtsTests
     {
-        /// <summary>Times a balance position with the stopwatch; its question popup is left open.</summary>
+        /// <summary>Times a balance position with the stopwatch, by its number and with no refresh between start and stop;
+        /// its question popup is left open.</summary>
         static string Balance(Phone phone)
         {
-            phone.Wait(0.2);
-            phone.Do("tap " + Text("TimeStartText").Trim());
+            int stopwatch = phone.Item(Text("TimeStartText").Trim());
+            Assert.Contains("[" + stopwatch + "] " + Text("TimeTakingText").Trim(), phone.Do("tap " + stopwatch));
             phone.Wait(0.3);
-            return phone.Do("tap " + Text("TimeTakingText").Trim());
+            var screen = phone.Do("tap " + stopwatch);
+            Assert.Matches(Text("TimeElapsedText") + @"00\.[2-4]", screen);
+            return screen;
         }
 
         /// <summary>From the patient's details to the end of the balance, the three positions held.</summary>
