@@ -20,7 +20,6 @@ namespace PowerFrail.Tests
         /// <summary>Records about half a second with the camera and goes on to VideoTest.</summary>
         static string Record(Phone phone)
         {
-            phone.Wait(0.2);
             phone.Do("tap record_btn");
             phone.Wait(0.5);
             return phone.Do("tap stop_btn", "tap " + Text("ContinueText"));
