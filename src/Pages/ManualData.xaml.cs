@@ -18,18 +18,18 @@ namespace PowerFrail.Views
         public async void NextAction(object sender, EventArgs ea)
         {
  
-            if (string.IsNullOrEmpty(repEntry.Text))
+            if (string.IsNullOrEmpty(repEntry.Text) || !int.TryParse(repEntry.Text, out int repetitions))
             {
                 await Xamarin.Forms.Application.Current.MainPage.DisplayAlert(PowerFrail.Dictionary.AppResources.AlertText, PowerFrail.Dictionary.AppResources.AlertRepetitionsText, "OK");
             }
-            else if (string.IsNullOrEmpty(timeEntry.Text) || Convert.ToDouble(timeEntry.Text) == 0)
+            else if (string.IsNullOrEmpty(timeEntry.Text) || !double.TryParse(timeEntry.Text, out double time) || time == 0)
             {
                 await Xamarin.Forms.Application.Current.MainPage.DisplayAlert(PowerFrail.Dictionary.AppResources.AlertText, PowerFrail.Dictionary.AppResources.AlertTimeText, "OK");
             }
             else
             {
-                App.newTest.ChairRepetitions = Convert.ToInt32(repEntry.Text);
-                App.newTest.ChairTime = Convert.ToDouble(timeEntry.Text);
+                App.newTest.ChairRepetitions = repetitions;
+                App.newTest.ChairTime = time;
 
                 await Navigation.PushAsync(new AskDxa());
             }

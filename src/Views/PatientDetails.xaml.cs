@@ -37,7 +37,9 @@ namespace PowerFrail.Views
                 lastnameLabel.Text = patient.LastName;
                 sexLabel.Text = patient.Sex == "Hombre" ? AppResources.ManPatientText : AppResources.WomanPatientText;
                 DateTime birthDate = patient.BirthDate;
-                int age = (Convert.ToInt32(Math.Floor((DateTime.Now - birthDate).TotalDays / 365)));
+                int age = DateTime.Now.Year - birthDate.Year;
+                if (birthDate.AddYears(age) > DateTime.Now)
+                    age--;
                 ageLabel.Text = Convert.ToString(age) + (age != 1 ? AppResources.AgeSeveralText : AppResources.AgeOneText);
 
                 var obj = db.Query<TestClass>("SELECT * FROM Tests where PatientId = ?", patient.Id);

@@ -443,6 +443,7 @@ namespace Xamarin.Forms.Platform.Text
             public MainNavigation(FormsApplication platform) { this.platform = platform; }
 
             NavigationPage Stack => (NavigationPage)Application.Current.MainPage;
+            public IReadOnlyList<Page> NavigationStack => Stack.LogicalChildren.Cast<Page>().ToList();
             public Task PushAsync(Page page) => PushAsync(page, true);
 
             public Task PushAsync(Page page, bool animated)

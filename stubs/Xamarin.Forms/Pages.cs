@@ -45,6 +45,7 @@ namespace Xamarin.Forms
 
     public interface INavigation
     {
+        IReadOnlyList<Page> NavigationStack { get; }
         Task PushAsync(Page page);
         Task PushAsync(Page page, bool animated);
         Task<Page> PopAsync();

@@ -1,8 +1,10 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using PowerFrail.Tables;
 using PowerFrail.Views;
 using Xamarin.Forms;
+using Xamarin.Forms.Platform.Text;
 using Xunit;
 using static PowerFrail.Tests.Phone;
 
@@ -69,6 +71,24 @@ namespace PowerFrail.Tests
             screen = phone.Do("tap icono_persona", "tap FTS");
             Assert.Contains(Text("RecommendationThreeText"), screen);
         }
+
+        [Fact]
+        public void ABalancePageLeftStopsItsStopwatchTimer()
+        {
+            var phone = new Phone();
+            phone.CreatePatient("Inés", "Rey");
+            phone.Do("tap " + Text("NewTestText"), "tap " + Text("NewFTSLongText"), "tap " + Text("ContinueText"));
+            Balance(phone);
+            phone.Do("tap " + Text("ContinueText"));
+            Assert.Equal(2, Timers(phone));
+            phone.Do("tap icono_flecha");
+            Assert.Equal(1, Timers(phone));
+            phone.Do("tap icono_flecha");
+            Assert.Equal(0, Timers(phone));
+        }
+
+        static int Timers(Phone phone) =>
+            ((System.Collections.ICollection)typeof(FormsApplication).GetField("timers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(phone.Platform)).Count;
 
         [Fact]
         public void ScoresFollowGripBySexBmiBracketsPaseTotalAndTheFragileCutOff()

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using SQLite;
 using PowerFrail.Tables;
@@ -67,8 +68,10 @@ namespace PowerFrail.Tests
             phone.CreatePatient("Ana", "Ruiz");
             Assert.Contains("76" + Text("AgeSeveralText"), phone.Screen);
 
-            phone.Do("tap " + Text("EditText"), "type 5 Ruiz Soto", "tap " + Text("SaveChangesText"));
+            var birthDate = DateTime.Today.AddYears(-76).AddDays(5);
+            phone.Do("tap " + Text("EditText"), "type 5 Ruiz Soto", "date 8 " + birthDate.ToString("yyyy-MM-dd"), "tap " + Text("SaveChangesText"));
             Assert.Contains("Ruiz Soto", phone.Screen);
+            Assert.Contains("75" + Text("AgeSeveralText"), phone.Screen);
 
             phone.StartSts("ManualDataText");
             phone.Do("type 3 5", "type 4 10", "tap " + Text("ContinueText"), "tap OK", "tap icono_persona");

@@ -18,10 +18,15 @@ namespace PowerFrail.Tests
             phone.StartSts("ManualDataText");
             phone.Do("type 3 5", "tap " + Text("ContinueText"));
             Assert.Equal(Text("AlertTimeText"), phone.Platform.PendingQuestion.Message);
-            phone.Do("OK", "type 4 0", "tap " + Text("ContinueText"));
-            Assert.Equal(Text("AlertTimeText"), phone.Platform.PendingQuestion.Message);
+            foreach (var time in new[] { "0", "x" })
+            {
+                phone.Do("OK", "type 4 " + time, "tap " + Text("ContinueText"));
+                Assert.Equal(Text("AlertTimeText"), phone.Platform.PendingQuestion.Message);
+            }
+            phone.Do("OK", "type 3 5.5", "type 4 10", "tap " + Text("ContinueText"));
+            Assert.Equal(Text("AlertRepetitionsText"), phone.Platform.PendingQuestion.Message);
 
-            var screen = phone.Do("OK", "type 4 10", "tap " + Text("ContinueText"), "tap " + Text("YesText"), "type 5 20");
+            var screen = phone.Do("OK", "type 3 5", "tap " + Text("ContinueText"), "tap " + Text("YesText"), "type 5 20");
             Assert.Contains("6.92 kg/m²", screen);
             screen = phone.Do("tap OK");
             Assert.Contains("247.21 W", screen);
@@ -51,6 +56,16 @@ namespace PowerFrail.Tests
             phone.Do("tap X");
             Assert.Contains(Text("PatientDetailsText"), phone.Do("tap icono_persona"));
             Assert.Contains(Text("CreatePatientText"), phone.Do("tap icono_home"));
+        }
+
+        [Fact]
+        public void TheOldStartPageKeepsTheHeightInMetres()
+        {
+            var phone = new Phone();
+            App.newTest = new TestClass { Type = "STS", Weight = 70, Height = 1.70 };
+            phone.Show(new STSTestInicio_old());
+            phone.Do("tap Test por tiempo");
+            Assert.Equal(1.70, App.newTest.Height);
         }
 
         [Fact]

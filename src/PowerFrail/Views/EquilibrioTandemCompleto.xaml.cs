@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Linq;
 using PowerFrail.Dictionary;
 using Rg.Plugins.Popup.Services;
 using Syncfusion.XForms.Buttons;
@@ -62,7 +63,7 @@ namespace PowerFrail.Views
                                          string.Format("{0:00}.{1:00}", ts.Seconds, ts.Milliseconds / 10);
                 }
                 old = ts;
-                return true;
+                return Application.Current.MainPage.Navigation.NavigationStack.Contains(this);
             });
         }
 

@@ -94,7 +94,7 @@ namespace PowerFrail.Views
 
         public async void TimeAction(object sender, System.EventArgs ea)
         {
-            App.newTest.Height = heightPicker.SelectedIndex + 1;
+            App.newTest.Height = (heightPicker.SelectedIndex + 1) / 100d;
             App.newTest.Weight = weightPicker.SelectedIndex + 1;
             App.newTest.ChairHeight = chairPicker.SelectedIndex + 1;
             
@@ -103,7 +103,7 @@ namespace PowerFrail.Views
         
         public async void CountAction(object sender, System.EventArgs ea)
         {
-            App.newTest.Height = heightPicker.SelectedIndex + 1;
+            App.newTest.Height = (heightPicker.SelectedIndex + 1) / 100d;
             App.newTest.Weight = weightPicker.SelectedIndex + 1;
             App.newTest.ChairHeight = chairPicker.SelectedIndex + 1;
             

@@ -1,6 +1,7 @@
 using Rg.Plugins.Popup.Services;
 using System;
 using System.Diagnostics;
+using System.Linq;
 using PowerFrail.Dictionary;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -45,7 +46,7 @@ namespace PowerFrail.Views
                     else
                         stopBtn.Text = AppResources.TimeTakingText + Format(sw.Elapsed);
                 }
-                return !closed;
+                return !closed && Application.Current.MainPage.Navigation.NavigationStack.Contains(this);
             });
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -33,7 +34,7 @@ namespace PowerFrail.Views
             {
                 actual = sw.Elapsed;
                 timeLabel.Text = string.Format("{0:00}.{1:00}", actual.Seconds, actual.Milliseconds / 10);
-                return true;
+                return Application.Current.MainPage.Navigation.NavigationStack.Contains(this);
             });
         }
 

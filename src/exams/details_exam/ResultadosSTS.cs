@@ -37,7 +37,9 @@ namespace PowerFrail.Views
             isMan = patient.Sex == "Hombre";
             patientLabel.Text = patient.FullName;
             sexLabel.Text = isMan ? AppResources.ManPatientText : AppResources.WomanPatientText;
-            int age = Convert.ToInt32(Math.Floor((test.TestDate - patient.BirthDate).TotalDays / 365));
+            int age = test.TestDate.Year - patient.BirthDate.Year;
+            if (patient.BirthDate.AddYears(age) > test.TestDate)
+                age--;
             ageLabel.Text = Convert.ToString(age) + (age != 1 ? AppResources.AgeSeveralText : AppResources.AgeOneText);
             repetitionsLabel.Text = test.ChairRepetitions.ToString();
             timeLabel.Text = String.Format("{0:0.00}", test.ChairTime) + " s";

@@ -4,6 +4,7 @@ using Syncfusion.XForms.Graphics;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -65,7 +66,7 @@ namespace PowerFrail.Views
 
                 old = actualTime;
                 //Retornar true para continuar con la tarea, en caso contrari return false.
-                return true;
+                return Application.Current.MainPage.Navigation.NavigationStack.Contains(this);
             });
         }
 

@@ -53,7 +53,7 @@ namespace PowerFrail.Views {
                 }
                 old = elapsed;
 
-                return true;
+                return Application.Current.MainPage.Navigation.NavigationStack.Contains(this);
             });
         }
 
