@@ -1,16 +1,16 @@
-using global::System;
-using global::System.Collections.Generic;
-using global::System.Diagnostics;
-using global::System.Linq;
-using global::System.Text;
-using global::Xamarin.Forms;
-using global::Xamarin.Forms.Xaml;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Text;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
 namespace PowerFrail.Views {
-    public partial class EquilibrioSemiTandem : global::Xamarin.Forms.ContentPage {
-        public static System.Diagnostics.Stopwatch sw;
+    public partial class EquilibrioSemiTandem : ContentPage {
+        public static Stopwatch sw;
 
-        public System.TimeSpan actual;
+        public TimeSpan actual;
 
         public EquilibrioSemiTandem() {
             InitializeComponent();

@@ -1,5 +1,3 @@
-#pragma warning disable 1591
-
 using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
@@ -7,15 +5,15 @@ using Xamarin.Forms;
 namespace PowerFrail.Views {
     
     
-    public partial class PatientEdit : global::Xamarin.Forms.ContentPage {
+    public partial class PatientEdit : ContentPage {
         
-        private global::SQLite.SQLiteAsyncConnection _conn;
+        private SQLite.SQLiteAsyncConnection _conn;
         
-        private global::SQLite.SQLiteConnection db;
+        private SQLite.SQLiteConnection db;
         
         private string databasePath;
         
-        public global::PowerFrail.Tables.PatientClass patient;
+        public Tables.PatientClass patient;
         
         public int patientID;
 
