@@ -37,7 +37,7 @@ namespace PowerFrail.Views
         {
             if(this.yesCheck.Checked == true)
             {
-                App.newTest.BalancePiesJuntos = Convert.ToDouble(10);
+                App.newTest.BalancePiesJuntos = 10;
                 if (App.newTest.BalanceSemiTandem > 0)
                 {
                     await this.Navigation.PushAsync(new FuerzaManualInicio());
@@ -49,7 +49,7 @@ namespace PowerFrail.Views
             }
             else
             {
-                App.newTest.BalancePiesJuntos = Convert.ToDouble(1);
+                App.newTest.BalancePiesJuntos = 1;
                 await this.Navigation.PushAsync(new FuerzaManualInicio());
             }
             await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);

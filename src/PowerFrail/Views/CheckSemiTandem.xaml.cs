@@ -42,7 +42,7 @@ namespace PowerFrail.Views
         {
             if (yesCheck.Checked == true)
             {
-                App.newTest.BalanceSemiTandem = Convert.ToDouble(10);
+                App.newTest.BalanceSemiTandem = 10;
 
                 if (App.newTest.BalanceTandemCompleto > 0.0)
                     await Navigation.PushAsync(new FuerzaManualInicio());
@@ -51,7 +51,7 @@ namespace PowerFrail.Views
             }
             else
             {
-                App.newTest.BalanceSemiTandem = Convert.ToDouble(1);
+                App.newTest.BalanceSemiTandem = 1;
 
                 if (App.newTest.BalancePiesJuntos > 0.0)
                     await Navigation.PushAsync(new FuerzaManualInicio());

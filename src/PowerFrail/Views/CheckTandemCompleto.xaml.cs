@@ -49,15 +49,15 @@ namespace PowerFrail.Views {
 
             if (yesCheck.Checked == true) {
                 
-                App.newTest.BalanceTandemCompleto = Convert.ToDouble (10);
+                App.newTest.BalanceTandemCompleto = 10;
                 await this.Navigation.PushAsync (new FuerzaManualInicio ());
             } else if (nobutCheck.Checked == true) {
                 
-                App.newTest.BalanceTandemCompleto = Convert.ToDouble (4);
+                App.newTest.BalanceTandemCompleto = 4;
                 await this.Navigation.PushAsync (new FuerzaManualInicio ());
             } else if (noCheck.Checked == true) {
                 
-                App.newTest.BalanceTandemCompleto = Convert.ToDouble (1);
+                App.newTest.BalanceTandemCompleto = 1;
                 if (App.newTest.BalanceSemiTandem > 0) {
                     await this.Navigation.PushAsync (new FuerzaManualInicio ());
                 } else {

@@ -22,9 +22,9 @@ namespace PowerFrail.Views
             InitializeComponent();
             NavigationPage.SetHasNavigationBar(this, false);
             var target = new TimeSpan(0,0,0,10,0);
-            TimeSpan init = new TimeSpan(0, 0, 0, 0, 0);
-            TimeSpan old = new TimeSpan(0, 0, 0, 0, 0);
-            actual = new TimeSpan(0, 0, 0, 0, 0);
+            TimeSpan init = TimeSpan.Zero;
+            TimeSpan old = TimeSpan.Zero;
+            actual = TimeSpan.Zero;
             sw = new Stopwatch();
             Device.StartTimer(TimeSpan.FromMilliseconds(100), () =>
             {

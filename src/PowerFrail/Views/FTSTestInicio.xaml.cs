@@ -32,7 +32,7 @@ namespace PowerFrail.Views
 
             for (double i = 1; i < 250; i++)
             {
-                heightPicker.Items.Add((Convert.ToDouble(i / 100)).ToString("0.00"));
+                heightPicker.Items.Add((i / 100).ToString("0.00"));
             }
             heightPicker.SelectedIndex = Convert.ToInt32(App.newTest.Height * 100) - 1;
         }
@@ -50,7 +50,7 @@ namespace PowerFrail.Views
         public void SetValue(double height, double weight)
         {
             if (height > 0 && weight > 0) {
-                imc = (Convert.ToDouble(weight) / (height * height));
+                imc = weight / (height * height);
                 IMCLabel.Text = Math.Round(imc, 2).ToString() + " kg/m²";
 
                 double score = 0;
@@ -110,14 +110,14 @@ namespace PowerFrail.Views
 
         public void SetIMC(Object sender, EventArgs ea)
         {
-            var height = Convert.ToDouble((heightPicker.SelectedIndex + 1) / 100.0);
+            var height = (heightPicker.SelectedIndex + 1) / 100.0;
             var weight = Convert.ToDouble(weightPicker.SelectedIndex + 1);
             SetValue(height, weight);
         }
 
         public async void NextAction(Object sender, EventArgs ea)
         {
-            var height = Convert.ToDouble((heightPicker.SelectedIndex + 1) / 100.0);
+            var height = (heightPicker.SelectedIndex + 1) / 100.0;
             var weight = Convert.ToDouble(weightPicker.SelectedIndex + 1);
 
             SetValue(height, weight);
@@ -135,7 +135,7 @@ namespace PowerFrail.Views
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            var height = Convert.ToDouble((heightPicker.SelectedIndex + 1) / 100.0);
+            var height = (heightPicker.SelectedIndex + 1) / 100.0;
             var weight = Convert.ToDouble(weightPicker.SelectedIndex + 1);
             SetValue(height, weight);
         }

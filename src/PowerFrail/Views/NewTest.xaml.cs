@@ -30,15 +30,13 @@ namespace PowerFrail.Views
 
         public async void NewPFTest(object sender, EventArgs ea)
         {
-            DateTime date = DateTime.Now;
-            App.newTest = new TestClass { PatientId = patient.Id, Type = "STS", TestDate = date, Height = patient.Height, Weight = patient.Weight };
+            App.newTest = new TestClass { PatientId = patient.Id, Type = "STS", TestDate = DateTime.Now, Height = patient.Height, Weight = patient.Weight };
             await Navigation.PushAsync(new STSTestInicio());
         }
 
         public async void NewFTSTest(object sender, EventArgs ea)
         {
-            DateTime date = DateTime.Now;
-            App.newTest = new TestClass { PatientId = patient.Id, Type = "FTS", TestDate = date, Height = patient.Height, Weight = patient.Weight };
+            App.newTest = new TestClass { PatientId = patient.Id, Type = "FTS", TestDate = DateTime.Now, Height = patient.Height, Weight = patient.Weight };
             await Navigation.PushAsync(new FTSTestInicio());
         }
 

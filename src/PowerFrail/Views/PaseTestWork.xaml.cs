@@ -83,8 +83,7 @@ namespace PowerFrail.Views
             await Application.Current.MainPage.DisplayAlert(Dictionary.AppResources.TotalPASEScoreText, pw + "", "OK");
 
             if(await Application.Current.MainPage.DisplayAlert(Dictionary.AppResources.AlertText, Dictionary.AppResources.ConfirmResultsText, Dictionary.AppResources.YesText, Dictionary.AppResources.NoText)){
-				DateTime date = DateTime.Now;
-				App.newTest.TestDate = date;
+				App.newTest.TestDate = DateTime.Now;
 
                 if (pw > 194)
                 {

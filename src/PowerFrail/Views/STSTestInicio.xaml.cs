@@ -39,8 +39,7 @@ namespace PowerFrail.Views
 
             for (double i = 1; i < 250; i++)
                 heightPicker.Items.Add((i / 100).ToString("0.00"));
-            int selected = Convert.ToInt32(App.newTest.Height * 100) - 1;
-            heightPicker.SelectedIndex = selected;
+            heightPicker.SelectedIndex = Convert.ToInt32(App.newTest.Height * 100) - 1;
 
             for (int i = 1; i < 100; i++)
                 chairPicker.Items.Add(i.ToString());
@@ -60,7 +59,7 @@ namespace PowerFrail.Views
         public void SetIMC(object sender, EventArgs ea)
         {
             double height = (heightPicker.SelectedIndex + 1) / 100.0;
-            double weight = (double)(weightPicker.SelectedIndex + 1);
+            double weight = weightPicker.SelectedIndex + 1;
             if (height > 0 && weight > 0)
             {
                 imc = weight / (height * height);

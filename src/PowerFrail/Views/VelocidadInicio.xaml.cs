@@ -68,9 +68,9 @@ namespace PowerFrail.Views
 
                         if (cameraStatus == PermissionStatus.Granted)
                         {
-                            if (microStatus == PermissionStatus.Granted && Device.RuntimePlatform == "iOS" || Device.RuntimePlatform == "Android")
+                            if (microStatus == PermissionStatus.Granted && Device.RuntimePlatform == Device.iOS || Device.RuntimePlatform == Device.Android)
                             {
-                                App.newTest.Video = Device.RuntimePlatform == "iOS" ? apath : path;
+                                App.newTest.Video = Device.RuntimePlatform == Device.iOS ? apath : path;
                                 await Navigation.PushAsync(new VideoRecorderPage());
                                 return;
                             }
@@ -163,7 +163,7 @@ namespace PowerFrail.Views
 
                     if (path != "")
                     {
-                        App.newTest.Video = Device.RuntimePlatform == "iOS" ? apath : path;
+                        App.newTest.Video = Device.RuntimePlatform == Device.iOS ? apath : path;
 
                         await Navigation.PushAsync(new VideoTest(30));
                     }

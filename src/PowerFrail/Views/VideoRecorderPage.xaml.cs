@@ -25,8 +25,8 @@ namespace PowerFrail.Views
             stop.Tapped += Handle_StopRecording;
             stopBtn.GestureRecognizers.Add(stop);
 
-            actual = new TimeSpan(0, 0, 0, 0, 0);
-            init = new TimeSpan(0, 0, 0, 0, 0);
+            actual = TimeSpan.Zero;
+            init = TimeSpan.Zero;
 
             sw = new Stopwatch();
 

@@ -49,14 +49,13 @@ namespace PowerFrail.Views
 
         void PreviousClicked(object sender, EventArgs e)
         {
-            var min = 0.0;
             if (videoPlayer.Position.TotalMilliseconds >= framerate)
             {
-                videoPlayer.Position = TimeSpan.FromMilliseconds((double)(videoPlayer.Position.TotalMilliseconds - framerate));
+                videoPlayer.Position = TimeSpan.FromMilliseconds(videoPlayer.Position.TotalMilliseconds - framerate);
             }
             else
             {
-                videoPlayer.Position = TimeSpan.FromMilliseconds(min);
+                videoPlayer.Position = TimeSpan.Zero;
             }
         }
 
@@ -65,7 +64,7 @@ namespace PowerFrail.Views
             var max = videoPlayer.Duration.TotalMilliseconds;
             if (videoPlayer.Position.TotalMilliseconds <= max - framerate)
             {
-                videoPlayer.Position = TimeSpan.FromMilliseconds((double)(videoPlayer.Position.TotalMilliseconds + framerate));
+                videoPlayer.Position = TimeSpan.FromMilliseconds(videoPlayer.Position.TotalMilliseconds + framerate);
             }
             else
             {
@@ -75,7 +74,7 @@ namespace PowerFrail.Views
 
         public void SetInicio(object sender, EventArgs ea)
         {
-            inicio = (double)videoPlayer.Position.TotalMilliseconds / 1000.0;
+            inicio = videoPlayer.Position.TotalMilliseconds / 1000.0;
             deleteBtn.IsVisible = true;
             resultadosBtn.IsVisible = false;
             finalBtn.IsVisible = true;
@@ -85,7 +84,7 @@ namespace PowerFrail.Views
 
         public void SetFinal(object sender, EventArgs ea)
         {
-            final = (double)videoPlayer.Position.TotalMilliseconds / 1000.0;
+            final = videoPlayer.Position.TotalMilliseconds / 1000.0;
             deleteBtn.IsVisible = true;
             resultadosBtn.IsVisible = true;
             finalBtn.IsVisible = false;
