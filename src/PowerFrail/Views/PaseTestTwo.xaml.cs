@@ -25,14 +25,14 @@ namespace PowerFrail.Views
 
         public void SetYes(object sender, EventArgs ea)
         {
-            var hsl = (sender as Checkbox).Parent as Grid;
-            ((hsl.Children[0] as Checkbox).Checked, (hsl.Children[1] as Checkbox).Checked) = (true, false);
+            var grid = (sender as Checkbox).Parent as Grid;
+            ((grid.Children[0] as Checkbox).Checked, (grid.Children[1] as Checkbox).Checked) = (true, false);
         }
 
         public void SetNo(object sender, EventArgs ea)
         {
-            var hsl = (sender as Checkbox).Parent as Grid;
-            ((hsl.Children[0] as Checkbox).Checked, (hsl.Children[1] as Checkbox).Checked) = (false, true);
+            var grid = (sender as Checkbox).Parent as Grid;
+            ((grid.Children[0] as Checkbox).Checked, (grid.Children[1] as Checkbox).Checked) = (false, true);
         }
 
         public async void OpenMessage(object sender, EventArgs ea)

@@ -42,11 +42,11 @@ namespace PowerFrail.Views
                     age--;
                 ageLabel.Text = Convert.ToString(age) + (age != 1 ? AppResources.AgeSeveralText : AppResources.AgeOneText);
 
-                var obj = db.Query<TestClass>("SELECT * FROM Tests where PatientId = ?", patient.Id);
+                var tests = db.Query<TestClass>("SELECT * FROM Tests where PatientId = ?", patient.Id);
 
-                if (obj.Count > 0)
+                if (tests.Count > 0)
                 {
-                    TestsListView.ItemsSource = obj;
+                    TestsListView.ItemsSource = tests;
                     TestsListView.IsVisible = true;
                     TestsListView.IsEnabled = true;
                     NoResults.IsVisible = false;

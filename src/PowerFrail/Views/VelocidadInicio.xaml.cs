@@ -57,8 +57,8 @@ namespace PowerFrail.Views
                 {
                     await CrossMedia.Current.Initialize();
 
-                    var recorder = await DisplayActionSheet(AppResources.ChooseOptionText, AppResources.CancelText, null, AppResources.RecordVideoText, AppResources.GalleryVideoText, AppResources.ManualDataText);
-                    if (recorder == AppResources.RecordVideoText)
+                    var action = await DisplayActionSheet(AppResources.ChooseOptionText, AppResources.CancelText, null, AppResources.RecordVideoText, AppResources.GalleryVideoText, AppResources.ManualDataText);
+                    if (action == AppResources.RecordVideoText)
                     {
                         if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                         {
@@ -78,7 +78,7 @@ namespace PowerFrail.Views
 
                         await Application.Current.MainPage.DisplayAlert(AppResources.AlertText, AppResources.VideoPermissionsText, "OK");
                     }
-                    else if (recorder == AppResources.GalleryVideoText)
+                    else if (action == AppResources.GalleryVideoText)
                     {
                         var file = await CrossMedia.Current.PickVideoAsync();
                         if (file == null)
@@ -89,14 +89,14 @@ namespace PowerFrail.Views
                         apath = file.AlbumPath;
                         path = file.Path;
                     }
-                    else if (recorder == AppResources.ManualDataText)
+                    else if (action == AppResources.ManualDataText)
                     {
-                        var ms = await DisplayPromptAsync(AppResources.TimeElapsedTitleText, AppResources.TimeElapsedText, "OK", AppResources.CancelText, "0", -1, Keyboard.Numeric);
-                        double qvalue = 0;
+                        var answer = await DisplayPromptAsync(AppResources.TimeElapsedTitleText, AppResources.TimeElapsedText, "OK", AppResources.CancelText, "0", -1, Keyboard.Numeric);
+                        double score = 0;
                         double seconds = 0;
-                        if (!string.IsNullOrEmpty(ms))
+                        if (!string.IsNullOrEmpty(answer))
                         {
-                            double.TryParse(ms, out seconds);
+                            double.TryParse(answer, out seconds);
                             if (seconds > 0)
                             {
                                 App.newTest.WalkTime = seconds;
@@ -115,49 +115,49 @@ namespace PowerFrail.Views
 
                         if (seconds <= 2.45)
                         {
-                            qvalue = 0;
+                            score = 0;
                         }
                         else if (seconds <= 3)
                         {
-                            qvalue = 1;
+                            score = 1;
                         }
                         else if (seconds <= 3.55)
                         {
-                            qvalue = 2;
+                            score = 2;
                         }
                         else if (seconds <= 4.1)
                         {
-                            qvalue = 3;
+                            score = 3;
                         }
                         else if (seconds <= 4.65)
                         {
-                            qvalue = 4;
+                            score = 4;
                         }
                         else if (seconds <= 5.2)
                         {
-                            qvalue = 5;
+                            score = 5;
                         }
                         else if (seconds <= 5.75)
                         {
-                            qvalue = 6;
+                            score = 6;
                         }
                         else if (seconds <= 6.3)
                         {
-                            qvalue = 7;
+                            score = 7;
                         }
                         else if (seconds <= 6.85)
                         {
-                            qvalue = 8;
+                            score = 8;
                         }
                         else if (seconds <= 7.4)
                         {
-                            qvalue = 9;
+                            score = 9;
                         }
                         else
                         {
-                            qvalue = 10;
+                            score = 10;
                         }
-                        App.newTest.WalkValue = qvalue;
+                        App.newTest.WalkValue = score;
                         await Navigation.PushAsync(new PaseInicio());
                     }
 

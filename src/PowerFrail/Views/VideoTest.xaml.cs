@@ -9,7 +9,7 @@ namespace PowerFrail.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class VideoTest : ContentPage
     {
-        private int framerate;
+        private int frameDuration;
         private double inicio;
         private double final;
 
@@ -17,7 +17,7 @@ namespace PowerFrail.Views
         {
             InitializeComponent();
             NavigationPage.SetHasNavigationBar(this, false);
-            framerate = (int)Math.Truncate(1000.0 / fr);
+            frameDuration = (int)Math.Truncate(1000.0 / fr);
             Reiniciar();
             if (!string.IsNullOrWhiteSpace(App.newTest.Video))
             {
@@ -49,9 +49,9 @@ namespace PowerFrail.Views
 
         void PreviousClicked(object sender, EventArgs e)
         {
-            if (videoPlayer.Position.TotalMilliseconds >= framerate)
+            if (videoPlayer.Position.TotalMilliseconds >= frameDuration)
             {
-                videoPlayer.Position = TimeSpan.FromMilliseconds(videoPlayer.Position.TotalMilliseconds - framerate);
+                videoPlayer.Position = TimeSpan.FromMilliseconds(videoPlayer.Position.TotalMilliseconds - frameDuration);
             }
             else
             {
@@ -62,9 +62,9 @@ namespace PowerFrail.Views
         void NextClicked(object sender, EventArgs e)
         {
             var max = videoPlayer.Duration.TotalMilliseconds;
-            if (videoPlayer.Position.TotalMilliseconds <= max - framerate)
+            if (videoPlayer.Position.TotalMilliseconds <= max - frameDuration)
             {
-                videoPlayer.Position = TimeSpan.FromMilliseconds(videoPlayer.Position.TotalMilliseconds + framerate);
+                videoPlayer.Position = TimeSpan.FromMilliseconds(videoPlayer.Position.TotalMilliseconds + frameDuration);
             }
             else
             {
