@@ -125,8 +125,8 @@ namespace PowerFrail.Views
 			}
 
 			OnPlatform<GridLength> footerRowHeight = new OnPlatform<GridLength>();
-			footerRowHeight.Platforms.Add(new On { Platform = new List<string> { "Android" }, Value = "50" });
-			footerRowHeight.Platforms.Add(new On { Platform = new List<string> { "iOS" }, Value = "10" });
+			footerRowHeight.Platforms.Add(new On { Platform = new List<string> { Device.Android }, Value = "50" });
+			footerRowHeight.Platforms.Add(new On { Platform = new List<string> { Device.iOS }, Value = "10" });
 
 			Grid root = new Grid
 			{
@@ -386,7 +386,7 @@ namespace PowerFrail.Views
 			};
 			Grid.SetRow(buttonsGrid, 3);
 
-			editBtn = new SfButton
+			percentileBtn = new SfButton
 			{
 				HeightRequest = 40,
 				CornerRadius = new Thickness(18),
@@ -395,11 +395,11 @@ namespace PowerFrail.Views
 				HasShadow = true,
 				BackgroundGradient = CreateGradient()
 			};
-			editBtn.Clicked += PercentilAction;
-			Grid.SetColumn(editBtn, 0);
-			buttonsGrid.Children.Add(editBtn);
+			percentileBtn.Clicked += PercentilAction;
+			Grid.SetColumn(percentileBtn, 0);
+			buttonsGrid.Children.Add(percentileBtn);
 
-			deleteBtn = new SfButton
+			algorithmBtn = new SfButton
 			{
 				HeightRequest = 40,
 				CornerRadius = new Thickness(18),
@@ -408,9 +408,9 @@ namespace PowerFrail.Views
 				HasShadow = true,
 				BackgroundGradient = CreateGradient()
 			};
-			deleteBtn.Clicked += RecomendacionAction;
-			Grid.SetColumn(deleteBtn, 1);
-			buttonsGrid.Children.Add(deleteBtn);
+			algorithmBtn.Clicked += RecomendacionAction;
+			Grid.SetColumn(algorithmBtn, 1);
+			buttonsGrid.Children.Add(algorithmBtn);
 
 			root.Children.Add(buttonsGrid);
 

@@ -22,7 +22,7 @@ namespace PowerFrail.Views
         private Label pmrLabel, pmaLabel, imcLabel, pmeLabel, mmrLabel, recommendationsLabel;
         private BoxView pmrFrame, pmaFrame, imcFrame, pmeFrame, mmrFrame;
         private Grid pmeGrid, mmrGrid;
-        private SfButton editBtn, deleteBtn;
+        private SfButton percentileBtn, algorithmBtn;
 
         private readonly bool isMan;
 
