@@ -25,5 +25,14 @@ namespace PowerFrail.Tables
         public string FullName { get { return Name + " " + LastName; } }
 
         public string FullPatient { get { return Name + " " + LastName + (!string.IsNullOrEmpty(PatientCode) ? " (" + PatientCode + ")" : ""); } }
+
+        /// <summary>Age in whole calendar years on the given date</summary>
+        public int AgeAt(DateTime date)
+        {
+            int age = date.Year - BirthDate.Year;
+            if (BirthDate.AddYears(age) > date)
+                age--;
+            return age;
+        }
     }
 }

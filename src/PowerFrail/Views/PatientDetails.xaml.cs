@@ -36,10 +36,7 @@ namespace PowerFrail.Views
                 nameLabel.Text = patient.Name;
                 lastnameLabel.Text = patient.LastName;
                 sexLabel.Text = patient.Sex == "Hombre" ? AppResources.ManPatientText : AppResources.WomanPatientText;
-                DateTime birthDate = patient.BirthDate;
-                int age = DateTime.Now.Year - birthDate.Year;
-                if (birthDate.AddYears(age) > DateTime.Now)
-                    age--;
+                int age = patient.AgeAt(DateTime.Now);
                 ageLabel.Text = Convert.ToString(age) + (age != 1 ? AppResources.AgeSeveralText : AppResources.AgeOneText);
 
                 var tests = db.Query<TestClass>("SELECT * FROM Tests where PatientId = ?", patient.Id);

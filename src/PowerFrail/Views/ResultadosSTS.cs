@@ -37,9 +37,7 @@ namespace PowerFrail.Views
             isMan = patient.Sex == "Hombre";
             patientLabel.Text = patient.FullName;
             sexLabel.Text = isMan ? AppResources.ManPatientText : AppResources.WomanPatientText;
-            int age = test.TestDate.Year - patient.BirthDate.Year;
-            if (patient.BirthDate.AddYears(age) > test.TestDate)
-                age--;
+            int age = patient.AgeAt(test.TestDate);
             ageLabel.Text = Convert.ToString(age) + (age != 1 ? AppResources.AgeSeveralText : AppResources.AgeOneText);
             repetitionsLabel.Text = test.ChairRepetitions.ToString();
             timeLabel.Text = String.Format("{0:0.00}", test.ChairTime) + " s";
